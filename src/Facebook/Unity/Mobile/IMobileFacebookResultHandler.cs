@@ -1,0 +1,12 @@
+namespace Facebook.Unity.Mobile
+{
+    /// <summary>
+    /// Mirrors the callback handler's three events, taking ResultContainer instead of raw strings.
+    /// </summary>
+    internal interface IMobileFacebookResultHandler : IFacebookResultHandler
+    {
+        void OnAppInviteComplete(ResultContainer resultContainer);
+        void OnFetchDeferredAppLinkComplete(ResultContainer resultContainer);
+        void OnRefreshCurrentAccessTokenComplete(ResultContainer resultContainer);
+    }
+}
