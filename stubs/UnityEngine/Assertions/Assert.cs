@@ -1,0 +1,5 @@
+// Stand-in for UnityEngine.Assertions: the game imports the namespace but calls none of it.
+namespace UnityEngine.Assertions
+{
+    public static class Assert { }
+}
