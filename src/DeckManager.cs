@@ -1,4 +1,4 @@
-using Backend;
+using static Backend;
 using UnityEngine;
 
 public static class DeckManager

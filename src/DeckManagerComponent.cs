@@ -1,7 +1,7 @@
 using System.Collections;
 using UnityEngine;
 using AssetBundles;
-using Backend;
+using static Backend;
 using System;
 using System.Collections.Generic;
 
@@ -70,7 +70,7 @@ public class DeckManagerComponent : MonoBehaviour, UserInfoServiceBus.IHandler, 
 				{
 					// The failure event carries 0 rather than the requested id, since a failed
 					// operation yields no Deck to read an id from.
-					EBus<DeckManagerBus.IHandler, DeckManagerBus.Traits>.Broadcast(DeckManagerBus.Events.OnDeckLoadFails, 0);
+					EBus<DeckManagerBus.IHandler, DeckManagerBus.Traits>.Broadcast(DeckManagerBus.Events.OnDeckLoadFails, 0, string.Empty);
 					Debug.Log("Deck [deckId:] was not loaded. Missing the asset from AB!");
 					
 					markedToRemove.Add(operation);

@@ -31,7 +31,7 @@ public class MainMenuController : ScreenBehaviours, BackendBus.IHandler
     protected void Start()
     {
         // Show main menu hiden items.
-        UIBehavioursBus.Broadcast (UIBehavioursBus.Events.OnShowElements);
+        UIBehavioursBus.Broadcast (UIBehavioursBus.Events.OnShowElements, new int[0]);
 
         PlayBackgroundMusic(true);
     }
@@ -63,7 +63,7 @@ public class MainMenuController : ScreenBehaviours, BackendBus.IHandler
             if (SidebarUIController.IsTabActive(tabId))
             {
                 SidebarUIController.Hide(tabId);
-                UIBehavioursBus.Broadcast(UIBehavioursBus.Events.OnShowElements);
+                UIBehavioursBus.Broadcast(UIBehavioursBus.Events.OnShowElements, new int[0]);
             }
             else
             {
@@ -74,7 +74,7 @@ public class MainMenuController : ScreenBehaviours, BackendBus.IHandler
         {
             // Main menu elements are hidden while the sidebar is open and shown again when it is
             // hidden by the same tab.
-            UIBehavioursBus.Broadcast(UIBehavioursBus.Events.OnHideElements);
+            UIBehavioursBus.Broadcast(UIBehavioursBus.Events.OnHideElements, new int[0]);
             SidebarUIController.Show(tabId);
         }
     }

@@ -199,7 +199,7 @@ public class MarketAnimationController : MonoBehaviour
     /// With playHideAnimation false the scene unloads at once and the bottom buttons keep their
     /// current animation state.
     /// </summary>
-    public static void Close(MarketType marketType, float initialDelay, bool playHideAnimation = true)
+    public static void Close(MarketType marketType, float initialDelay = 0f, bool playHideAnimation = true)
     {
         if (playHideAnimation)
         {

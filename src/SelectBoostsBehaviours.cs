@@ -117,7 +117,7 @@ public class SelectBoostsBehaviours : MonoBehaviour, SelectedBoostsBehavioursBus
             {
                 m_BoostTypeBeingDisplayed = BoostType.UNDO;
             }
-            else if (m_BoostTypeBeingDisplayed >= BoostType.TYPE_COUNT)
+            else if (m_BoostTypeBeingDisplayed >= BoostType.__SIZE__)
             {
                 m_BoostTypeBeingDisplayed = BoostType.ILUMINA;
             }
@@ -138,7 +138,7 @@ public class SelectBoostsBehaviours : MonoBehaviour, SelectedBoostsBehavioursBus
             {
                 m_BoostTypeBeingDisplayed = BoostType.UNDO;
             }
-            else if (m_BoostTypeBeingDisplayed >= BoostType.TYPE_COUNT)
+            else if (m_BoostTypeBeingDisplayed >= BoostType.__SIZE__)
             {
                 m_BoostTypeBeingDisplayed = BoostType.ILUMINA;
             }

@@ -32,7 +32,7 @@ public class SocialIdProviderRequestBus : EBus<SocialIdProviderRequestBus.IHandl
         /// Requests are addressed by id, so each provider is reached through its own address rather
         /// than all at once.
         /// </summary>
-        public static EBusAddressPolicy AddressPolicy = EBusAddressPolicy.ById;
+        public static EBusAddressPolicy AddressPolicy = EBusAddressPolicy.Multiple;
         public static EBusHandlerPolicy HandlerPolicy;
     }
 }
