@@ -118,7 +118,8 @@ namespace UnityEngine
             m_Ended = false;
         }
 
-        void Update()
+        // Runs at the engine's animator point of the frame: after Update and coroutines, before LateUpdate.
+        void AnimatorTick()
         {
             State s = Current();
             if (s == null) return;

@@ -88,6 +88,7 @@ namespace UnityEngine
                 catch (Exception e) { LogException(e); }
             }
             ResumeCoroutines(false);
+            SendToAll("AnimatorTick");
             SendToAll("LateUpdate");
             SendToAll("OnGUI");
             ResumeCoroutines(true);
