@@ -105,13 +105,13 @@ public class ScreenBehaviours : MonoBehaviour
             const float destroyDelay = 1.0f;
 
             SoundFadeInEffect soundFadeInEffect = m_backgroundAudioSource.GetComponent<SoundFadeInEffect>();
-            float currentDurationMultiplier = 1.0f;
+            float currentDurationMultiplier = 0.0f;
 
             if (soundFadeInEffect)
             {
                 // Carries over how far a running fade has got, so the fade-out picks up from that
                 // point instead of starting over.
-                currentDurationMultiplier = soundFadeInEffect.m_CurrentDuration / soundFadeInEffect.m_TotalDuration;
+                currentDurationMultiplier = 1.0f - soundFadeInEffect.m_CurrentDuration / soundFadeInEffect.m_TotalDuration;
                 Destroy(soundFadeInEffect);
             }
 
