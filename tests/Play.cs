@@ -35,6 +35,16 @@ namespace GameTests
             session.Wait(wait);
         }
 
+        /// <summary>Steps frames until done holds; fails after the given seconds.</summary>
+        public static void Until(this Session session, System.Func<bool> done, float seconds = 10f)
+        {
+            for (int frame = 0; !done(); frame++)
+            {
+                Assert.True(frame < seconds * 60f, "timed out");
+                session.Frames(1);
+            }
+        }
+
         public static T Find<T>() where T : Component
         {
             return Engine.Objects().Select(go => go.GetComponent<T>()).FirstOrDefault(c => c != null);
