@@ -217,11 +217,18 @@ namespace GameHost
             foreach (var go in live)
             {
                 var label = go.GetComponent<Text>();
-                if (label != null && label.enabled && !string.IsNullOrEmpty(label.text))
+                var parent = go.transform.parent;
+                bool buttonLabel = parent != null && parent.GetComponent<Button>() != null && go.name == parent.name + "Label";
+                if (label != null && label.enabled && !string.IsNullOrEmpty(label.text) && !buttonLabel)
                     text.Append("text ").Append(go.name).Append(": ").Append(label.text.Replace("\n", " / ")).Append('\n');
                 var button = go.GetComponent<Button>();
                 if (button != null)
-                    text.Append("button ").Append(go.name).Append(button.IsInteractable() ? "" : " (disabled)").Append('\n');
+                {
+                    var caption = go.transform.Find(go.name + "Label");
+                    text.Append("button ").Append(go.name);
+                    if (caption != null && caption.gameObject.activeSelf) text.Append(" \"").Append(caption.GetComponent<Text>().text).Append('"');
+                    text.Append(button.IsInteractable() ? "" : " (disabled)").Append('\n');
+                }
                 var slider = go.GetComponent<Slider>();
                 if (slider != null)
                     text.AppendFormat(CultureInfo.InvariantCulture, "slider {0}: {1:0.###}\n", go.name, slider.value);

@@ -21,15 +21,13 @@ namespace UnityEngine
     {
         readonly string m_Name;
 
-        internal AnimatorStateInfo(string name, float length, float normalizedTime)
+        internal AnimatorStateInfo(string name, float length)
         {
             m_Name = name;
             this.length = length;
-            this.normalizedTime = normalizedTime;
         }
 
         public float length { get; }
-        public float normalizedTime { get; }
 
         public bool IsName(string name)
         {
@@ -94,7 +92,7 @@ namespace UnityEngine
         {
             State s = Current();
             if (s == null) return default(AnimatorStateInfo);
-            return new AnimatorStateInfo(s.name, s.length, s.length > 0f ? m_Time / s.length : 1f);
+            return new AnimatorStateInfo(s.name, s.length);
         }
 
         State Current()
