@@ -13,6 +13,8 @@ namespace GameHost
     {
         public const string Boot = "Boot";
         public const string Loading = "Loading";
+        /// <summary>A popup's entrance, and its exit that reports OnEndAnimationComplete.</summary>
+        static readonly string[] EndAnimationStates = { "Start:0.3>Idle", "Idle:1", "End:0.3>Closed!OnEndAnimationComplete", "Closed:1" };
 
         public static void RegisterAll()
         {
@@ -108,7 +110,7 @@ namespace GameHost
             var root = Ui.Canvas("FloatingMessage").transform;
             Ui.Full("FloatingMessageBackground", root).color = new Color(0f, 0f, 0f, 0.5f);
             var message = root.gameObject.AddComponent<FloatingMessage>();
-            Ui.Animate(root.gameObject, new[] { "Start:0.3>Idle", "Idle:1", "End:0.3>Closed!OnEndAnimationComplete", "Closed:1" }, "End=End");
+            Ui.Animate(root.gameObject, EndAnimationStates, "End=End");
             var window = Ui.Image("MessageWindow", root, 0, 0, 600, 700).transform;
             message.titleContent = Ui.Text("MessageTitle", window, "", 0, 280, 560, 80);
             message.messageImage = Ui.Image("MessageImage", window, 0, 120, 200, 200, false);
@@ -135,7 +137,7 @@ namespace GameHost
             var root = Ui.Canvas("TutorialConfirmation").transform;
             Ui.Full("TutorialConfirmationBackground", root).color = new Color(0f, 0f, 0f, 0.5f);
             var window = Ui.Image("TutorialConfirmationWindow", root, 0, 0, 600, 600).transform;
-            Ui.Animate(root.gameObject, new[] { "Start:0.3>Idle", "Idle:1", "End:0.3>Closed!OnEndAnimationComplete", "Closed:1" }, "End=End");
+            Ui.Animate(root.gameObject, EndAnimationStates, "End=End");
             var screen = root.gameObject.AddComponent<TutorialConfirmationScreenBehaviour>();
             Ui.Text("TutorialQuestion", window, "Do you want to play the tutorial?", 0, 150, 560, 120);
             Ui.Set(screen, "m_YesButton", Ui.Button("TutorialYesButton", window, -140, -150, 220, 100, "Yes"));

@@ -16,6 +16,8 @@ namespace GameHost
     public sealed class Session
     {
         const int DragSteps = 12;
+        static readonly Vector2 BoardPoint = new Vector2(Ui.ScreenWidth * 0.5f, Ui.ScreenHeight * 0.6f);
+        static readonly Vector2 PinchHalf = new Vector2(100f, 0f);
 
         public static Session Start()
         {
@@ -51,8 +53,9 @@ namespace GameHost
                 case "drag":
                     if (words.Length == 5 && words[2] == "to") return Drag(Find(words[1]), new Vector2(F(3), F(4)));
                     return Drag(Find(words[1]), SlotScreenPoint((int)F(2), (int)F(3)));
-                case "pan": return Pan(new Vector2(F(1), F(2)));
-                case "pinch": return Pinch(F(1));
+                // One finger moves by the given pixels; two fingers 200 pixels apart spread by the factor.
+                case "pan": return Gesture(t => new[] { BoardPoint + new Vector2(F(1), F(2)) * t });
+                case "pinch": return Gesture(t => new[] { BoardPoint - PinchHalf * Mathf.Lerp(1f, F(1), t), BoardPoint + PinchHalf * Mathf.Lerp(1f, F(1), t) });
                 case "wait": Wait(F(1)); return string.Empty;
                 case "print":
                 case "screen": return ScreenText();
@@ -108,13 +111,6 @@ namespace GameHost
             return Camera.main.WorldToScreenPoint(world);
         }
 
-        static void Touch(params Vector2[] points)
-        {
-            Engine.SetTouches(points);
-            if (points.Length > 0) Engine.SetMouse(points[0], true);
-            else Engine.SetMouse(Input.mousePosition, false);
-        }
-
         /// <summary>The object a press at point lands on: UI on top first, else the given one.</summary>
         static GameObject Target(GameObject go, Vector2 point, StringBuilder report)
         {
@@ -131,13 +127,13 @@ namespace GameHost
             var report = new StringBuilder();
             var point = ScreenPoint(go);
             var target = Target(go, point, report);
-            Touch(point);
+            Engine.SetTouches(point);
             Engine.Pointer(target, "down");
             Frames(2);
             Engine.Pointer(target, "up");
             Engine.Pointer(target, "click");
             Frames(1);
-            Touch();
+            Engine.SetTouches();
             Frames(1);
             return report.ToString();
         }
@@ -154,50 +150,33 @@ namespace GameHost
             var report = new StringBuilder();
             var from = ScreenPoint(go);
             var target = Target(go, from, report);
-            Touch(from);
+            Engine.SetTouches(from);
             Engine.Pointer(target, "down");
             Frames(1);
             Engine.Pointer(target, "beginDrag");
             for (int i = 1; i <= DragSteps; i++)
             {
-                Touch(Vector2.Lerp(from, to, (float)i / DragSteps));
+                Engine.SetTouches(Vector2.Lerp(from, to, (float)i / DragSteps));
                 Engine.Pointer(target, "drag");
                 Frames(1);
             }
             Engine.Pointer(target, "up");
             Engine.Pointer(target, "endDrag");
             Frames(1);
-            Touch();
+            Engine.SetTouches();
             Frames(1);
             return report.ToString();
         }
 
-        /// <summary>Drags one finger across the board, starting above the hand.</summary>
-        string Pan(Vector2 delta)
+        /// <summary>Fingers on the board above the hand, placed at t = 0 to 1 over the steps, then lifted.</summary>
+        string Gesture(Func<float, Vector2[]> fingers)
         {
-            var from = new Vector2(Ui.ScreenWidth * 0.5f, Ui.ScreenHeight * 0.6f);
             for (int i = 0; i <= DragSteps; i++)
             {
-                Touch(from + delta * ((float)i / DragSteps));
+                Engine.SetTouches(fingers((float)i / DragSteps));
                 Frames(1);
             }
-            Touch();
-            Frames(2);
-            return string.Empty;
-        }
-
-        /// <summary>Two fingers around the centre moving apart (factor above 1) or together.</summary>
-        string Pinch(float factor)
-        {
-            var centre = new Vector2(Ui.ScreenWidth * 0.5f, Ui.ScreenHeight * 0.6f);
-            var half = new Vector2(100f, 0f);
-            for (int i = 0; i <= DragSteps; i++)
-            {
-                var offset = half * Mathf.Lerp(1f, factor, (float)i / DragSteps);
-                Touch(centre - offset, centre + offset);
-                Frames(1);
-            }
-            Touch();
+            Engine.SetTouches();
             Frames(2);
             return string.Empty;
         }

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.Audio;
 using UnityEngine.UI;
@@ -155,11 +156,10 @@ namespace GameHost
         public static Animator ShowHide(GameObject go, string initial = "Shown", float length = 0.3f)
         {
             string l = length.ToString(System.Globalization.CultureInfo.InvariantCulture);
-            var states = initial == "Shown"
-                ? new[] { "Shown:" + l, "Hiding:" + l + ">Hidden", "Hidden:" + l, "Showing:" + l + ">Shown" }
-                : new[] { initial + ":" + l + ">Shown", "Shown:" + l, "Hiding:" + l + ">Hidden", "Hidden:" + l, "Showing:" + l + ">Shown" };
-            if (initial == "Hidden") states = new[] { "Hidden:" + l, "Shown:" + l, "Hiding:" + l + ">Hidden", "Showing:" + l + ">Shown" };
-            return Animate(go, states, "Show=Showing", "Hide=Hiding");
+            var states = new[] { "Shown:" + l, "Hiding:" + l + ">Hidden", "Hidden:" + l, "Showing:" + l + ">Shown" };
+            // The default state comes first: Shown, Hidden, or an entrance that ends Shown.
+            string first = states.FirstOrDefault(state => state.StartsWith(initial + ":")) ?? initial + ":" + l + ">Shown";
+            return Animate(go, new[] { first }.Concat(states.Where(state => state != first)).ToArray(), "Show=Showing", "Hide=Hiding");
         }
     }
 
