@@ -24,8 +24,7 @@ namespace GameTests
         {
             var session = Play.Boot();
             UnityEngine.Random.InitState(seed);
-            session.Click("PlayButton", 1f);
-            session.Click("TutorialNoButton", 1.5f);
+            session.OpenPreGame();
             foreach (var name in preGameClicks) session.Click(name, 0.2f);
             session.Click("PreGamePlayButton", 1f);
             session.Until(() => Play.Game != null && Play.Game.state == State.PLAY);

@@ -96,8 +96,7 @@ namespace GameTests
         public void PreGameBoostsAreRefundedWhenRemovedAndChargedWhenPlayIsPressed() => Isolated.Run(() =>
         {
             var session = Play.Boot();
-            session.Click("PlayButton", 1f);
-            session.Click("TutorialNoButton", 1.5f);
+            session.OpenPreGame();
             Assert.Equal("Ilumina", Play.Text("BoostName"));
             Assert.Equal("20", Play.Text("BoostPrice"));
             session.Click("SelectBoostButton");

@@ -20,12 +20,26 @@ namespace GameTests
         /// <summary>From the main menu into a game, through the tutorial prompt or the pre-game panel.</summary>
         public static Session StartGame(this Session session, bool tutorial = false)
         {
-            session.Click("PlayButton", 1f);
-            session.Click(tutorial ? "TutorialYesButton" : "TutorialNoButton", 1.5f);
-            if (!tutorial) session.Click("PreGamePlayButton", 1f);
+            if (tutorial)
+            {
+                session.Click("PlayButton", 1f);
+                session.Click("TutorialYesButton", 1.5f);
+            }
+            else
+            {
+                session.OpenPreGame();
+                session.Click("PreGamePlayButton", 1f);
+            }
             session.Wait(4f);
             Assert.Equal(MelveviaGame.GameState.PLAY, Game.state);
             return session;
+        }
+
+        /// <summary>From the main menu to the pre-game panel, answering No to the first tutorial prompt.</summary>
+        public static void OpenPreGame(this Session session)
+        {
+            session.Click("PlayButton", 1f);
+            session.Click("TutorialNoButton", 1.5f);
         }
 
         /// <summary>Runs a command and fails on a press that something else caught.</summary>

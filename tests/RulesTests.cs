@@ -186,8 +186,7 @@ namespace GameTests
 
             // The pre-game panel raises its events at its own instance id; a second handler there (the
             // id boxed anew) hears them, one at another id does not.
-            session.Click("PlayButton", 1f);
-            session.Click("TutorialNoButton", 1.5f);
+            session.OpenPreGame();
             int panel = Play.Find<SelectedBoostsBehaviours>().gameObject.GetInstanceID();
             BoostListener same = new BoostListener(), other = new BoostListener(), late = new BoostListener();
             SelectedBoostsBehavioursBus.Connect(same, panel);
