@@ -56,6 +56,7 @@ namespace GameHost
             Ui.Button("SidebarLoginButton", profile, 0, 300, 300, 100, "Login with Facebook").onClick.AddListener(menu.LoginWithFacebook);
             Ui.Button("SidebarLogoutButton", profile, 0, 180, 300, 100, "Logout").onClick.AddListener(menu.LogoutWithFacebook);
             var notifications = Ui.Rect("NotificationsPanel", content, 0, 0, 600, 1280).gameObject.AddComponent<NotificationsPanelBehaviours>();
+            Ui.Text("NotificationsTitle", notifications.transform, "Notifications", 0, 500);
             notifications.mainScrollRect = Ui.Rect("NotificationsScroll", notifications.transform, 0, 0, 560, 1000).gameObject.AddComponent<ScrollRect>();
             notifications.mainsScrollRectConetentTransform = Ui.Rect("NotificationsContent", notifications.mainScrollRect.transform, 0, 0, 560, 1000);
             Ui.Set(notifications.mainScrollRect, "m_Content", notifications.mainsScrollRectConetentTransform);

@@ -58,7 +58,7 @@ public class MainMenuController : ScreenBehaviours, BackendBus.IHandler
     /// </summary>
     public void ToggleSidebarTab(int tabId)
     {
-        if (SidebarUIController.IsShown() && SidebarUIController.ActiveTabId == tabId)
+        if (SidebarUIController.IsShown())
         {
             if (SidebarUIController.IsTabActive(tabId))
             {

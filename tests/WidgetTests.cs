@@ -124,6 +124,14 @@ namespace GameTests
             var content = Session.Find("NotificationsContent").transform;
             Assert.Equal(5, content.childCount);
             Assert.All(Enumerable.Range(0, 5), i => Assert.NotNull(content.GetChild(i).GetComponent<ScrollRectContentItem>()));
+
+            // With one tab open, another tab's button switches the open sidebar to its panel.
+            Session.Find("ProfileTabButton").GetComponent<Button>().interactable = true;
+            Assert.Equal(string.Empty, session.Run("click ProfileTabButton"));
+            session.Wait(1f);
+            Assert.Equal(0, SidebarUIController.ActiveTabId);
+            Assert.True(SidebarUIController.IsShown());
+            Assert.True(Session.Find("ProfileTitle").activeInHierarchy);
         });
 
         [Fact]
