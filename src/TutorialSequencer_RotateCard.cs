@@ -10,6 +10,7 @@ public class TutorialSequencer_RotateCard : TutorialSequencer {
 
                 new TutorialStep_Action() {
                     m_Action = (TutorialContext ctx) => {
+                        ctx.m_CardRotated = false;
                         // Lock before unlocking rotation, so the tap rotates instead of starting a
                         // drag.
                         EBus<HandRequestBus.IHandler, HandRequestBus.Traits>.Broadcast(HandRequestBus.Events.LockCardAtIndex, 0);

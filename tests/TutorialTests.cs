@@ -98,6 +98,8 @@ namespace GameTests
             var home = locked.transform.localPosition;
             Assert.Equal(string.Empty, session.Run("drag " + locked.name + " 51 50"));
             Assert.Equal(0f, Vector3.Distance(home, locked.transform.localPosition));
+            // Turning a card here does not count for the rotation lesson later.
+            session.Click(locked.name, 0.3f);
             var card = game.hand.cards[1];
             Assert.True(game.board.NeighboursMatch(50, 49, card));
             session.Run("drag " + card.name + " 50 49");
@@ -111,6 +113,11 @@ namespace GameTests
             // The next lesson waits for the drawn card to land.
             session.Until(() => Message.StartsWith("You can also rotate"));
             Assert.True(game.hand.cards[1].gameObject.activeSelf);
+            Read(session, "You can also rotate");
+            session.Wait(3f);
+            Assert.StartsWith("You can also rotate", Message);
+            session.Click(game.hand.cards[1].name, 0f);
+            Read(session, "If you close a sequence");
         });
     }
 }
