@@ -39,9 +39,10 @@ public class TutorialManager : MonoBehaviour, MelveviaGameBus.IHandler, CardEven
     }
 
     /// <summary>
-    /// Disconnects in reverse order of OnEnable.
+    /// Disconnects in reverse order of OnEnable; a run cut short leaves the camera unblocked.
     /// </summary>
     protected void OnDisable() {
+        CameraController.blockCamera = false;
         EBus<HandBus.IHandler, HandBus.Traits>.Disconnect(this, null);
         EBus<MessagesBus.IHandler, MessagesBus.Traits>.Disconnect(this, null);
         EBus<CardEventBus.IHandler, CardEventBus.Traits>.Disconnect(this, null);

@@ -311,7 +311,15 @@ namespace GameTests
         [Fact]
         public void PanningMovesTheBoardWithTheFingerAndPinchingZoomsIt() => Isolated.Run(() =>
         {
-            var session = Start(1);
+            // A tutorial left in the middle of a lesson leaves the camera free for the next game.
+            var session = Play.Boot().StartGame(tutorial: true);
+            session.Wait(0.5f);
+            foreach (var name in new[] { "TutorialBackground", "TutorialBackground", "TutorialBackground", "MenuButton", "ExitButton", "ExitConfirmButton" })
+                session.Click(name, 1.2f);
+            session.Wait(2f);
+            session.Click("PlayButton", 1f);
+            session.Click("PreGamePlayButton", 1f);
+            session.Until(() => Play.Game != null && Play.Game.state == State.PLAY);
             var centre = Play.Game.board.GetCard(50, 50).transform;
             var board = Play.Game.board.transform.parent;
             Vector3 Seen() => Camera.main.WorldToScreenPoint(centre.position);
