@@ -52,6 +52,7 @@ public class ItemShopServiceComponent : BackendServiceComponent, AssetBundleMana
             if (!response.HasErrors)
             {
                 Backend.UserInfoService.userInfo.decks.Add(deckId);
+                DeckManager.LoadDeckAssync(deckId);
                 onSuccess(deckId);
                 ItemsShopServiceBus.Broadcast(ItemsShopServiceBus.Events.OnBuyDeckSuccess, deckId);
                 Backend.UserInfoService.userInfo.numDiamonds -= (int) (response.CurrencyConsumed ?? 0);

@@ -137,6 +137,7 @@ namespace GameTests
             Assert.Equal(3, PlayerPrefs.GetInt(SelectedDeck));
             Assert.Equal("in use", Slot(1).actionButtonAlternativeText.text);
             Assert.Contains(3, Backend.UserInfoService.userInfo.decks);
+            Assert.True(DeckManager.IsDeckLoaded(3));
             Assert.Equal("100", Play.Text("MarketDiamondsText"));
             Assert.Equal("100", Play.Text("DiamondsText"));
 
