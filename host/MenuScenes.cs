@@ -38,6 +38,14 @@ namespace GameHost
             play.AddComponent<UIResponsiveElement>();
             play.AddComponent<PlayBehaviour>().playButton = Ui.Button<ButtonMultiTransition>("PlayButton", play.transform, 0, 0, 360, 160, "Play");
 
+            // The backend state widget lies under the sidebar, which covers the menu when open.
+            var backendState = Ui.Rect("BackendState", root, 0, 300, 500, 120).gameObject.AddComponent<BackendStateBehaviours>();
+            backendState.backgroundButton = Ui.Button("BackendStateButton", backendState.transform, 0, 0, 500, 120);
+            Ui.Text("BackendStateText", backendState.backgroundButton.transform, "", 0, 0, 500, 120);
+            backendState.mainAnimator = Ui.Animate(backendState.gameObject,
+                new[] { "Idle:0.1", "Disconnected:0.5", "Loading:0.5", "Ready:0.5", "Error:1>Retry", "Retry:1" },
+                "Disconnected=Disconnected", "Loading=Loading", "Ready=Ready", "Error=Error");
+
             // The sidebar: the tab buttons open its panels through MainMenuController.
             var tabs = new[] { "ProfileTabButton", "NotificationsTabButton" };
             for (int i = 0; i < tabs.Length; i++)
@@ -61,13 +69,6 @@ namespace GameHost
             notifications.mainsScrollRectConetentTransform = Ui.Rect("NotificationsContent", notifications.mainScrollRect.transform, 0, 0, 560, 1000);
             Ui.Set(notifications.mainScrollRect, "m_Content", notifications.mainsScrollRectConetentTransform);
             notifications.listItemPrefab = NotificationItemPrefab();
-
-            var backendState = Ui.Rect("BackendState", root, 0, 300, 500, 120).gameObject.AddComponent<BackendStateBehaviours>();
-            backendState.backgroundButton = Ui.Button("BackendStateButton", backendState.transform, 0, 0, 500, 120);
-            Ui.Text("BackendStateText", backendState.backgroundButton.transform, "", 0, 0, 500, 120);
-            backendState.mainAnimator = Ui.Animate(backendState.gameObject,
-                new[] { "Idle:0.1", "Disconnected:0.5", "Loading:0.5", "Ready:0.5", "Error:1>Retry", "Retry:1" },
-                "Disconnected=Disconnected", "Loading=Loading", "Ready=Ready", "Error=Error");
 
             menu.inputBlocker = InputBlocker(root);
         }

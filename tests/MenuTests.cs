@@ -265,6 +265,11 @@ namespace GameTests
             Assert.True(Active("FacebookConnectButton"));
             Assert.False(Active("FacebookDisconnectButton") || FacebookController.IsLoggedIn);
             Assert.Equal("Player", Backend.UserInfoService.userInfo.firstName);
+
+            // The open profile tab's Login button lies over the menu.
+            session.Click("ProfileTabButton", 1f);
+            session.Click("SidebarLoginButton", 2f);
+            Assert.True(Active("FacebookDisconnectButton") && FacebookController.IsLoggedIn);
         });
 
         [Fact]
