@@ -115,7 +115,14 @@ namespace GameHost
         static GameObject Target(GameObject go, Vector2 point, StringBuilder report)
         {
             var hit = Engine.Raycast(point);
-            if (hit == null) return go;
+            if (hit == null)
+            {
+                // A world object takes a press only through an enabled Collider2D.
+                var collider = go.GetComponent<Collider2D>();
+                if (CanvasOf(go.transform) != null || collider != null && collider.enabled) return go;
+                report.Append("not hit: ").Append(go.name);
+                return null;
+            }
             for (var t = hit.transform; t != null; t = t.parent)
                 if (t.gameObject == go) return hit;
             report.Append("blocked by ").Append(hit.name);
@@ -127,6 +134,7 @@ namespace GameHost
             var report = new StringBuilder();
             var point = ScreenPoint(go);
             var target = Target(go, point, report);
+            if (target == null) return report.ToString();
             Engine.SetTouches(point);
             Engine.Pointer(target, "down");
             Frames(2);
@@ -150,6 +158,7 @@ namespace GameHost
             var report = new StringBuilder();
             var from = ScreenPoint(go);
             var target = Target(go, from, report);
+            if (target == null) return report.ToString();
             Engine.SetTouches(from);
             Engine.Pointer(target, "down");
             Frames(1);
