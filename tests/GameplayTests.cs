@@ -138,6 +138,7 @@ namespace GameTests
             var slots = game.hand.cards.Select(c => c.transform.localPosition).ToArray();
             var card = game.hand.cards[0];
             var shake = Camera.main.GetComponent<CameraEffects.ShakeCameraEffect>();
+            var start = Camera.main.transform.position;
             var message = ((GamePlayScreenBehaviours)ScreenBehaviours.current).invalidMoveMessage;
             // West of the centre card is never valid: its west side has the colour no other card has.
             Assert.Equal(string.Empty, session.Run("drag " + card.name + " 49 50"));
@@ -149,6 +150,14 @@ namespace GameTests
             Assert.Null(game.board.GetCard(49, 50));
             session.Wait(1.2f);
             Assert.False(message.activeSelf);
+            // Each shake, whichever noise it picks, dies down where the camera began.
+            for (int again = 0; again < 2; again++)
+            {
+                Assert.Equal(0f, Vector3.Distance(start, Camera.main.transform.position), 4);
+                session.Run("drag " + card.name + " 49 50");
+                session.Wait(1.2f);
+            }
+            Assert.Equal(0f, Vector3.Distance(start, Camera.main.transform.position), 4);
 
             var move = Find(p => true);
             int index = move.card.handIndex;
@@ -179,6 +188,9 @@ namespace GameTests
             Assert.Equal(new[] { before[1], before[2], before[3], before[0] }, after);
             Assert.Equal(home, card.transform.localPosition);
             Assert.Same(card, Play.Game.hand.cards[1]);
+            // A card on the board has its collider off: a tap does not reach it.
+            Assert.Equal("not hit: Card24", session.Run("tap Card24"));
+            Assert.Equal(0, Play.Game.board.GetCard(50, 50).rotation);
         });
 
         [Fact]
