@@ -11,7 +11,7 @@ public class FacebookController : MonoBehaviour, SocialIdProviderRequestBus.IHan
     /// <summary>
     /// The picture is requested square, at this size in pixels.
     /// </summary>
-    const int k_PictureSize = 128;
+    const int PICTURE_SIZE = 128;
 
     public static bool IsLoggedIn
     {
@@ -85,7 +85,7 @@ public class FacebookController : MonoBehaviour, SocialIdProviderRequestBus.IHan
             return;
         }
 
-        FB.API("/me?fields=first_name,last_name", (result) =>
+        FB.API("/me?fields=first_name,last_name", HttpMethod.GET, (result) =>
         {
             if (!string.IsNullOrEmpty(result.Error))
             {
@@ -97,7 +97,7 @@ public class FacebookController : MonoBehaviour, SocialIdProviderRequestBus.IHan
             userInfo.lastName = result.ResultDictionary["last_name"] as string;
         });
 
-        FB.API("/me/picture?width=" + k_PictureSize + "&height=" + k_PictureSize, (result) =>
+        FB.API("/me/picture?width=" + PICTURE_SIZE + "&height=" + PICTURE_SIZE, HttpMethod.GET, (result) =>
         {
             if (!string.IsNullOrEmpty(result.Error))
             {

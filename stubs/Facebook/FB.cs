@@ -19,17 +19,22 @@ namespace Facebook.Unity
         public string TokenString { get; private set; }
     }
 
-    public class LoginResult
-    {
-        public string Error { get; internal set; }
-        public bool Cancelled { get; internal set; }
-        public AccessToken AccessToken { get; internal set; }
-    }
-
-    public class GraphResult
+    class Result : IResult
     {
         public string Error { get; internal set; }
         public IDictionary<string, object> ResultDictionary { get; internal set; }
+        public string RawResult { get { return null; } }
+        public bool Cancelled { get; internal set; }
+    }
+
+    class LoginResult : Result, ILoginResult
+    {
+        public AccessToken AccessToken { get; internal set; }
+    }
+
+    class GraphResult : Result, IGraphResult
+    {
+        public IList<object> ResultList { get { return null; } }
         public Texture2D Texture { get; internal set; }
     }
 
@@ -51,7 +56,7 @@ namespace Facebook.Unity
         }
 
         // Answers on a later frame: cancelled when FACEBOOK_LOGIN_CANCEL=1, else signed in as the local user.
-        public static void LogInWithReadPermissions(IEnumerable<string> permissions, Action<LoginResult> callback)
+        public static void LogInWithReadPermissions(IEnumerable<string> permissions, FacebookDelegate<ILoginResult> callback)
         {
             var cancel = Environment.GetEnvironmentVariable("FACEBOOK_LOGIN_CANCEL") == "1";
             Engine.Later(() =>
@@ -74,15 +79,19 @@ namespace Facebook.Unity
             AccessToken.CurrentAccessToken = null;
         }
 
-        // Graph queries on the signed-in user, answered on a later frame: "/me" (id and the requested
+        // Graph GET queries on the signed-in user, answered on a later frame: "/me" (id and the requested
         // fields: first_name, last_name, name) and "/me/picture" (a blank texture of the asked width and height).
-        public static void API(string query, Action<GraphResult> callback)
+        public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback)
         {
-            Engine.Later(() => callback(Answer(query)));
+            Engine.Later(() => callback(Answer(query, method)));
         }
 
-        static GraphResult Answer(string query)
+        static GraphResult Answer(string query, HttpMethod method)
         {
+            if (method != HttpMethod.GET)
+            {
+                return new GraphResult { Error = "Unsupported method: " + method };
+            }
             if (!IsLoggedIn)
             {
                 return new GraphResult { Error = "An active access token must be used to query information about the current user." };
