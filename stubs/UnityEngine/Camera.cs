@@ -35,9 +35,9 @@ namespace UnityEngine
         void OnEnable() { s_Enabled.Add(this); }
         void OnDisable() { s_Enabled.Remove(this); }
 
-        public bool orthographic { get { return m_Orthographic; } set { m_Orthographic = value; } }
-        public float orthographicSize { get { return m_OrthographicSize; } set { m_OrthographicSize = value; } }
-        public float fieldOfView { get { return m_FieldOfView; } set { m_FieldOfView = value; } }
+        public bool orthographic { get { return m_Orthographic; } }
+        public float orthographicSize { get { return m_OrthographicSize; } }
+        public float fieldOfView { get { return m_FieldOfView; } }
         public RenderTexture targetTexture { get; set; }
 
         Vector2 pixels

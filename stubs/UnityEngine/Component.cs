@@ -46,16 +46,5 @@ namespace UnityEngine
         public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
     }
 
-    public class ScriptableObject : Object
-    {
-        public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
-
-        public static ScriptableObject CreateInstance(Type type)
-        {
-            var asset = (ScriptableObject)Engine.NewSerialized(type);
-            Engine.FillNulls(asset, 0);
-            Engine.AssetAwake(asset);
-            return asset;
-        }
-    }
+    public class ScriptableObject : Object { }
 }

@@ -5,8 +5,8 @@ namespace UnityEngine
 {
     public struct Touch
     {
-        public int fingerId { get; set; }
-        public Vector2 position { get; set; }
+        public int fingerId { get; internal set; }
+        public Vector2 position { get; internal set; }
     }
 
     public static class Input

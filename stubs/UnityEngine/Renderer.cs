@@ -10,12 +10,10 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
-        [SerializeField] private bool m_Enabled = true;
         [SerializeField] private int m_SortingLayerID;
         [SerializeField] private int m_SortingOrder;
         Material m_Material;
 
-        public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
         public int sortingLayerID { get { return m_SortingLayerID; } set { m_SortingLayerID = value; } }
         public int sortingOrder { get { return m_SortingOrder; } set { m_SortingOrder = value; } }
         public Material material { get { return m_Material ?? (m_Material = new Material()); } }

@@ -64,7 +64,7 @@ namespace UnityEngine.UI
 
     public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler
     {
-        public enum Transition { None, ColorTint, SpriteSwap, Animation }
+        public enum Transition { None, ColorTint }
 
         protected enum SelectionState { Normal, Highlighted, Pressed, Selected, Disabled }
 
@@ -132,12 +132,7 @@ namespace UnityEngine.UI
         protected override void OnDisable()
         {
             m_PointerDown = m_PointerInside = false;
-            switch (m_Transition)
-            {
-                case Transition.ColorTint: StartColorTween(Color.white, true); break;
-                case Transition.SpriteSwap: DoSpriteSwap(null); break;
-                case Transition.Animation: TriggerAnimation(m_AnimationTriggers.normalTrigger); break;
-            }
+            if (m_Transition == Transition.ColorTint) StartColorTween(Color.white, true);
         }
 
         public virtual void OnPointerDown(PointerEventData eventData)
@@ -163,45 +158,22 @@ namespace UnityEngine.UI
 
         protected virtual void DoStateTransition(SelectionState state, bool instant)
         {
-            if (!gameObject.activeInHierarchy) return;
+            if (!gameObject.activeInHierarchy || m_Transition != Transition.ColorTint) return;
             Color tint;
-            Sprite sprite;
-            string trigger;
             switch (state)
             {
-                case SelectionState.Normal: tint = m_Colors.normalColor; sprite = null; trigger = m_AnimationTriggers.normalTrigger; break;
-                case SelectionState.Highlighted: tint = m_Colors.highlightedColor; sprite = m_SpriteState.highlightedSprite; trigger = m_AnimationTriggers.highlightedTrigger; break;
-                case SelectionState.Pressed: tint = m_Colors.pressedColor; sprite = m_SpriteState.pressedSprite; trigger = m_AnimationTriggers.pressedTrigger; break;
-                case SelectionState.Disabled: tint = m_Colors.disabledColor; sprite = m_SpriteState.disabledSprite; trigger = m_AnimationTriggers.disabledTrigger; break;
-                default: tint = Color.black; sprite = null; trigger = string.Empty; break;
+                case SelectionState.Normal: tint = m_Colors.normalColor; break;
+                case SelectionState.Highlighted: tint = m_Colors.highlightedColor; break;
+                case SelectionState.Pressed: tint = m_Colors.pressedColor; break;
+                case SelectionState.Disabled: tint = m_Colors.disabledColor; break;
+                default: tint = Color.black; break;
             }
-            switch (m_Transition)
-            {
-                case Transition.ColorTint: StartColorTween(tint * m_Colors.colorMultiplier, instant); break;
-                case Transition.SpriteSwap: DoSpriteSwap(sprite); break;
-                case Transition.Animation: TriggerAnimation(trigger); break;
-            }
+            StartColorTween(tint * m_Colors.colorMultiplier, instant);
         }
 
         void StartColorTween(Color target, bool instant)
         {
             if (m_TargetGraphic != null) m_TargetGraphic.CrossFadeColor(target, instant ? 0f : m_Colors.fadeDuration, true, true);
-        }
-
-        void DoSpriteSwap(Sprite sprite)
-        {
-            if (image != null) image.overrideSprite = sprite;
-        }
-
-        void TriggerAnimation(string trigger)
-        {
-            Animator a = animator;
-            if (a == null || !a.isActiveAndEnabled || a.runtimeAnimatorController == null || string.IsNullOrEmpty(trigger)) return;
-            a.ResetTrigger(m_AnimationTriggers.normalTrigger);
-            a.ResetTrigger(m_AnimationTriggers.highlightedTrigger);
-            a.ResetTrigger(m_AnimationTriggers.pressedTrigger);
-            a.ResetTrigger(m_AnimationTriggers.disabledTrigger);
-            a.SetTrigger(trigger);
         }
     }
 
