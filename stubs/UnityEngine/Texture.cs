@@ -1,9 +1,10 @@
 // Stand-in for UnityEngine.Texture, Texture2D, RenderTexture and ImageConversion: pixels live in
-// memory (nothing renders, so render targets and the screen read back as opaque black) and PNG
-// bytes are real, written and read with BigGustave.
+// memory (nothing renders, so render targets and the screen read back as opaque black) and image
+// bytes are real: PNG written with BigGustave, PNG and JPEG read with StbImageSharp.
 using System;
 using System.IO;
 using BigGustave;
+using StbImageSharp;
 
 namespace UnityEngine
 {
@@ -78,20 +79,16 @@ namespace UnityEngine
 
         public static bool LoadImage(this Texture2D tex, byte[] data)
         {
-            Png png;
-            try { png = Png.Open(data); }
+            ImageResult image;
+            try { image = ImageResult.FromMemory(data, ColorComponents.RedGreenBlueAlpha); }
             catch (Exception) { return false; }
-            var p = new byte[png.Width * png.Height * 4];
-            for (int y = 0; y < png.Height; y++)
-                for (int x = 0; x < png.Width; x++)
-                {
-                    Pixel c = png.GetPixel(x, png.Height - 1 - y);
-                    int i = (y * png.Width + x) * 4;
-                    p[i] = c.R; p[i + 1] = c.G; p[i + 2] = c.B; p[i + 3] = c.A;
-                }
-            tex.m_Width = png.Width;
-            tex.m_Height = png.Height;
-            tex.m_Alpha = png.HasAlphaChannel;
+            int row = image.Width * 4;
+            var p = new byte[row * image.Height];
+            for (int y = 0; y < image.Height; y++)
+                Array.Copy(image.Data, (image.Height - 1 - y) * row, p, y * row, row);
+            tex.m_Width = image.Width;
+            tex.m_Height = image.Height;
+            tex.m_Alpha = image.SourceComp == ColorComponents.RedGreenBlueAlpha || image.SourceComp == ColorComponents.GreyAlpha;
             tex.m_Pixels = p;
             return true;
         }

@@ -65,7 +65,7 @@ namespace UnityEngine
         public void LoadImageIntoTexture(Texture2D tex)
         {
             if (!m_Task.IsCompleted || m_Error != null) return;
-            if (!tex.LoadImage(m_Bytes)) Debug.LogWarning("WWW: " + m_Url + " did not answer a PNG image");
+            if (!tex.LoadImage(m_Bytes)) Debug.LogWarning("WWW: " + m_Url + " did not answer a PNG or JPEG image");
         }
     }
 }
