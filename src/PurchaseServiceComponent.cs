@@ -8,7 +8,7 @@ using UnityEngine.Purchasing;
 /// </summary>
 public class PurchaseServiceComponent : BackendServiceComponent, IStoreListener
 {
-    [Tooltip("Reference to the Purchasable Product Database ScriptableObject instance.")]
+    [Tooltip("The Purchasable Product Database, loaded from Resources when the service initialises; not set in the inspector.")]
     public PurchasableProductDatabase purchasableProductDatabase;
 
     IStoreController m_StoreController;
