@@ -127,8 +127,7 @@ namespace GameTests
 
             // With one tab open, another tab's button switches the open sidebar to its panel.
             Session.Find("ProfileTabButton").GetComponent<Button>().interactable = true;
-            Assert.Equal(string.Empty, session.Run("click ProfileTabButton"));
-            session.Wait(1f);
+            session.Click("ProfileTabButton", 1f);
             Assert.Equal(0, SidebarUIController.ActiveTabId);
             Assert.True(SidebarUIController.IsShown());
             Assert.True(Session.Find("ProfileTitle").activeInHierarchy);

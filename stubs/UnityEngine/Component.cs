@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine.Component, Behaviour, MonoBehaviour and ScriptableObject: the script
 // bases; the engine (Engine.cs) sends their messages and runs their coroutines.
-using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
