@@ -205,6 +205,8 @@ public static class Backend
             {
                 if (response.HasErrors)
                 {
+                    // The server did not record the change, so the local balance is taken back.
+                    userInfo.numDiamonds -= quantity;
                     if (onFail != null)
                     {
                         onFail(response.Errors.JSON);
@@ -215,8 +217,8 @@ public static class Backend
                     if (onSuccess != null)
                     {
                         onSuccess();
-                        LoadItems();
                     }
+                    LoadItems();
                 }
             });
         }

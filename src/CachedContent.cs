@@ -57,7 +57,7 @@ public class CachedContent
 		var bytes = File.ReadAllBytes(path + key);
 		Texture2D ret = new Texture2D(1, 1);
 		ret.LoadImage(bytes);
-		return Sprite.Create(ret, new Rect(0f, 0f, 128f, 128f), Vector2.zero);
+		return Sprite.Create(ret, new Rect(0f, 0f, ret.width, ret.height), Vector2.zero);
 	}
 
 	public static void SaveString(string keyValue, string value)

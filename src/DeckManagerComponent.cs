@@ -158,10 +158,10 @@ public class DeckManagerComponent : MonoBehaviour, UserInfoServiceBus.IHandler, 
 
 	/// <summary>
 	/// Both readiness orders lead to LoadPlayerDecks: this handler covers user info becoming ready
-	/// after the bundle manager.
+	/// after the preview database has loaded; before that, the database coroutine loads them.
 	/// </summary>
 	public void OnServiceReady() {
-        if (AssetBundleManager.IsInitialized()) {
+        if (AssetBundleManager.IsInitialized() && deckPreviewDatabase != null) {
             LoadPlayerDecks();
         }
     }

@@ -11,15 +11,14 @@ public class DeckPanel : MonoBehaviour, ItemsShopServiceBus.IHandler
     void Awake()
     {
         m_Button = GetComponent<Button>();
-        // This covers a service that became ready before this object existed, since that ready
-        // event would never reach it.
-        m_Button.interactable = Backend.ItemsShopService.IsServiceReady();
     }
 
     void OnEnable()
     {
-        // Connected only while enabled. A ready event sent while the object is disabled is not
-        // seen until the next Awake.
+        // This covers a service that became ready before this object existed or while it was
+        // disabled, since that ready event would never reach it.
+        m_Button.interactable = Backend.ItemsShopService.IsServiceReady();
+        // Connected only while enabled.
         EBus<ItemsShopServiceBus.IHandler, ItemsShopServiceBus.Traits>.Connect(this, null);
     }
 

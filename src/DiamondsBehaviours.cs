@@ -97,15 +97,19 @@ public class DiamondsBehaviours : MonoBehaviour, UserInfoBus.IHandler
 
     public void CommitChanges()
     {
-        // The delta is cleared before the request, so a failed AddCurrency call only logs the
-        // error and the amount is not kept for a retry.
+        // The delta is cleared before the request; a failed AddCurrency call logs the error and
+        // puts the amount back as pending, so the next commit sends it again.
         var amountToAdd = m_AmoutToChange;
         m_AmoutToChange = 0;
 
         Backend.UserInfoService.AddCurrency(
             amountToAdd,
             () => { Debug.Log("[DiamondsBehavirous] CommitChanges succeded."); },
-            Debug.LogError);
+            (error) =>
+            {
+                AddDiamonds(amountToAdd);
+                Debug.LogError(error);
+            });
     }
 
     public void RefreshUI()

@@ -127,13 +127,12 @@ public class DiamondsMarketBehaviour : MarketBehaviour
                             case UnityEngine.Purchasing.PurchaseFailureReason.ProductUnavailable:
                             case UnityEngine.Purchasing.PurchaseFailureReason.SignatureInvalid:
                             case UnityEngine.Purchasing.PurchaseFailureReason.Unknown:
+                            default:
+                                // Reasons not listed, such as a duplicate transaction, get the
+                                // general failure message.
                                 floatingMessageTitle = "Purchase failed!";
                                 floatingMessageMessage = "No money was taken\nfrom your account.";
                                 break;
-                            default:
-                                // Reasons not listed throw inside the callback, and no failure
-                                // message is shown.
-                                throw new ArgumentOutOfRangeException("failureReason", failureReason, null);
                         }
                         break;
                     case Backend.PurchaseService.ErrorType.ProductNotFoundOrNotAvailable:
@@ -142,7 +141,7 @@ public class DiamondsMarketBehaviour : MarketBehaviour
                         floatingMessageMessage = "No money was taken from your account.";
                         break;
                     default:
-                        // Error types not listed throw here, the same way as the inner switch.
+                        // Error types not listed throw here.
                         throw new ArgumentOutOfRangeException("errorType", errorType, null);
                 }
 

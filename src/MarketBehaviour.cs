@@ -78,8 +78,8 @@ public abstract class MarketBehaviour : ScreenBehaviours
         for (var i = 0; i < m_ItemUISlots.Length; i++)
         {
             // Compares with Equals on the stored id, which is boxed, so a deck id must have the
-            // same type as the stored id.
-            if (m_ItemUISlots[i].id.Equals(id))
+            // same type as the stored id. A slot that never got an id holds null and matches none.
+            if (object.Equals(m_ItemUISlots[i].id, id))
             {
                 return m_ItemUISlots[i];
             }

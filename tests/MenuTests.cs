@@ -204,6 +204,14 @@ namespace GameTests
             // The paid purchase was confirmed to the store once saved: the next one is not held up.
             session.Click("ItemActionButton2", 3f);
             Assert.Equal("Payment declined! | No money was taken\nfrom your account.", Answer(session));
+
+            // A store failure reason the shop does not list (a duplicate transaction, say) gets the
+            // general message, and the shop comes back.
+            typeof(DiamondsMarketBehaviour).GetMethod("OnPurchaseFails", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .Invoke(Play.Find<DiamondsMarketBehaviour>(), new object[] { null, "duplicate", Backend.PurchaseService.ErrorType.PurchaseFailedToBeCompleted, (PurchaseFailureReason)99 });
+            session.Wait(3f);
+            Assert.Equal("Purchase failed! | No money was taken\nfrom your account.", Answer(session));
+            Assert.Contains("panel BuyDiamonds [Shown]", Session.ScreenText());
         });
 
         [Fact]

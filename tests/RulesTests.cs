@@ -298,6 +298,9 @@ namespace GameTests
             Assert.True(CachedContent.IsSpriteCached("photo.png"));
             var photo = new UserInfo { photoUrl = "photo.png" }.photo;
             Assert.Equal(texture.EncodeToPNG(), photo.texture.EncodeToPNG());
+            // A photo of another size is read back whole.
+            new UserInfo { photoUrl = "small.png" }.photo = Sprite.Create(new Texture2D(64, 48), new UnityEngine.Rect(0, 0, 64, 48), Vector2.zero);
+            Assert.Equal(new UnityEngine.Rect(0, 0, 64, 48), new UserInfo { photoUrl = "small.png" }.photo.rect);
         });
     }
 }

@@ -48,6 +48,20 @@ namespace GameTests
             session.Click("PlayButton", 1f);
             Assert.Equal("500", Play.Text("PreGameDiamondsText"));
             Assert.False(BoostManager.IsSelected(BoostType.ILUMINA));
+
+            // A commit the server refuses keeps the spending pending and the backend's balance as
+            // it was; the next commit saves it.
+            diamonds = Play.Find<PreGameBehaviours>().GetComponent<DiamondsBehaviours>();
+            diamonds.SubtractDiamonds(470);
+            Environment.SetEnvironmentVariable("GAMESPARKS_UNREACHABLE", "1");
+            diamonds.CommitChanges();
+            session.Frames(3);
+            Assert.Equal((500, "30"), (Backend.UserInfoService.userInfo.numDiamonds, Play.Text("PreGameDiamondsText")));
+            Assert.False(diamonds.HasEnoughDiamonds(31));
+            Environment.SetEnvironmentVariable("GAMESPARKS_UNREACHABLE", null);
+            diamonds.CommitChanges();
+            session.Frames(3);
+            Assert.Equal((30, "30"), (Backend.UserInfoService.userInfo.numDiamonds, Play.Text("PreGameDiamondsText")));
         });
 
         [Fact]

@@ -95,6 +95,20 @@ namespace GameTests
         });
 
         [Fact]
+        public void DeckPanelButtonTurnsOnWhenTheShopIsReadyEvenIfItWasHiddenThen() => Isolated.Run(() =>
+        {
+            var session = Session.Start();
+            var panel = new GameObject("DeckPanel", typeof(Button), typeof(DeckPanel));
+            UnityEngine.Object.DontDestroyOnLoad(panel);
+            Assert.False(panel.GetComponent<Button>().IsInteractable());
+            panel.SetActive(false);
+            session.Wait(5f);
+            Assert.True(Backend.ItemsShopService.IsServiceReady());
+            panel.SetActive(true);
+            Assert.True(panel.GetComponent<Button>().IsInteractable());
+        });
+
+        [Fact]
         public void ThrobberShowsEachSpriteForAQuarterOfItsPeriod() => Isolated.Run(() =>
         {
             var session = Play.Boot();
