@@ -19,7 +19,6 @@ namespace GameHost
             camera.transform.position = new Vector3(0f, 0f, mode.cameraDepthValue);
             var shake = camera.gameObject.AddComponent<CameraEffects.ShakeCameraEffect>();
             shake.shakeType = CameraEffects.ShakeCameraEffect.ShakeType.Soft;
-            shake.shakeCurve = AnimationCurve.Linear(0f, 1f, 1f, 0f);
 
             // The board: its root is what the camera zooms; cards are placed under it.
             var boardRoot = Ui.Go("Board");

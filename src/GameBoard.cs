@@ -690,8 +690,8 @@ public class GameBoard : MonoBehaviour, GameBoardRequestBus.IHandler {
         int slotX, slotY;
         FindSlot(position, out slotX, out slotY);
         Vector3 localPosition = GetCardPosition(slotX, slotY);
-        // Moves the slot's local position into world space through the parent's matrix.
-        return this.transform.parent.localToWorldMatrix * localPosition;
+        // Moves the slot's local position into world space through the parent's transform.
+        return this.transform.parent.TransformPoint(localPosition);
     }
 
     public void FindSlot(Card card) {
@@ -715,8 +715,8 @@ public class GameBoard : MonoBehaviour, GameBoardRequestBus.IHandler {
         float dx = position.x - x0;
         float dy = position.y - y0;
 
-        slotX = (int)((dx * this.width) / width);
-        slotY = this.height - 1 - (int)((dy * this.height) / height);
+        slotX = Mathf.FloorToInt((dx * this.width) / width);
+        slotY = this.height - 1 - Mathf.FloorToInt((dy * this.height) / height);
     }
 
     /// <summary>

@@ -13,7 +13,10 @@ public class GameMode : MonoBehaviour
 
 	protected void OnDestroy()
 	{
-		// Clears the registry even if this instance was not the registered mode.
-		GameplayStatics.ClearGameMode();
+		// Clears the registry only if this instance is the registered mode.
+		if (GameplayStatics.GetGameMode() == this)
+		{
+			GameplayStatics.ClearGameMode();
+		}
 	}
 }

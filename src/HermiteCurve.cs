@@ -99,14 +99,13 @@ public class HermiteCurve {
 
 	public Quaternion EvaluateOrientation(float t)
 	{
-		// t is smoothed here, and EvaluateTangent smooths it again, so the tangent is sampled at a
-		// twice-eased parameter.
-		t = smoothInterpolation ? SmoothStep(0, 1, t) : t;
+		// EvaluateTangent eases t itself; the eased parameter here is for the roll only.
+		float s = smoothInterpolation ? SmoothStep(0, 1, t) : t;
 		Vector3 forward = EvaluateTangent(t);
 		Vector3 curvUp = Vector3.Cross(upDir, forward).normalized;
 		Vector3 curvSide = Vector3.Cross(forward, curvUp).normalized;
 		// Roll is given in degrees and blended linearly across the curve.
-		float roll = Mathf.Lerp(startRoll, endRoll, t) * Mathf.Deg2Rad;
+		float roll = Mathf.Lerp(startRoll, endRoll, s) * Mathf.Deg2Rad;
 		float cos = Mathf.Cos(roll);
 		float sin = Mathf.Sin(roll);
 		Vector3 up = cos * curvSide + sin * curvUp;

@@ -260,6 +260,8 @@ public class MelveviaGame : MonoBehaviour
         // make the move
         if (bestPosition != null)
         {
+            // The neighbour flag is set before MakeMove so PutCard can read it, as after a drag.
+            bestCard.hasNeighbour = board.HasNeighbour(bestCard.slotX, bestCard.slotY);
             MakeMove(bestCard);
         }
     }

@@ -408,7 +408,11 @@ public class MelveviaState : MonoBehaviour
 
     private void _DestroyList(List<Card> list)
     {
-        // Throws if called with a null list, for example when hiding hints that were never shown.
+        // A null list, from hiding hints that were never shown, has nothing to destroy.
+        if (list == null)
+        {
+            return;
+        }
         foreach (Card card in list)
         {
             UnityEngine.Object.Destroy(card.gameObject);

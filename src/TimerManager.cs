@@ -42,16 +42,16 @@ public class TimerManager : MonoBehaviour
 
             foreach (var entry in callbackActionsToCall)
             {
-                try
+                TimerManagerEntry current;
+                // An entry that an earlier callback cleared or set again is not run from the copy.
+                if (!m_TimerHandlerMap.TryGetValue(entry.Key, out current) || current != entry.Value)
                 {
-                    // A callback that throws still has its entry removed in the finally block, so
-                    // it never fires twice.
-                    entry.Value.callbackAction();
+                    continue;
                 }
-                finally
-                {
-                    m_TimerHandlerMap.Remove(entry.Key);
-                }
+                // Removed before its callback runs, so a callback that throws never fires twice,
+                // and one that sets its own handler again keeps the new timer.
+                m_TimerHandlerMap.Remove(entry.Key);
+                entry.Value.callbackAction();
             }
         }
     }

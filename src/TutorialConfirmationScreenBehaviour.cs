@@ -35,8 +35,8 @@ public class TutorialConfirmationScreenBehaviour : MonoBehaviour
             return;
         }
 
-        // The unload is requested on every frame once the flag is set, because the flag is never
-        // cleared.
+        // The flag is cleared so the unload, and the pre-game load, are requested once.
+        m_UnloadSceneRequested = false;
         SceneManager.UnloadSceneAsync("TutorialConfirmation");
         if (m_LoadPreGameOnUnload)
         {

@@ -10,8 +10,9 @@ public class TutorialSequencer_SingleScore : TutorialSequencer {
                         ctx.m_CardsPlaced = 0;
 
                         EBus<GameBoardRequestBus.IHandler, GameBoardRequestBus.Traits>.Broadcast(GameBoardRequestBus.Events.SetRulesOverride, new TutorialGameBoardRulesOverride() { x = 50, y = 49 });
-                        // Only rotation is locked here; drag locks left unlocked by the previous
-                        // lesson still apply.
+                        // Only the card at index 1 can be dragged, and it cannot be rotated.
+                        EBus<HandRequestBus.IHandler, HandRequestBus.Traits>.Broadcast(HandRequestBus.Events.LockCardAtIndex, 0);
+                        EBus<HandRequestBus.IHandler, HandRequestBus.Traits>.Broadcast(HandRequestBus.Events.LockCardAtIndex, 2);
                         EBus<HandRequestBus.IHandler, HandRequestBus.Traits>.Broadcast(HandRequestBus.Events.LockCardRotationAtIndex, 1);
                     }
                 },

@@ -7,6 +7,7 @@ public class TutorialStep_WaitAction : TutorialStep
     public Func<TutorialContext, bool> m_CompletionAction;  // If completed, tutorial step is done.
 
     private bool m_Done;
+    private bool m_Skipped;
 
     public override void Tick(TutorialContext ctx)
     {
@@ -18,13 +19,14 @@ public class TutorialStep_WaitAction : TutorialStep
 
         // The sub step ticks every frame, even after the condition is met, so it can finish the
         // skip that IsDone waits for.
-        if (m_Done) return;
+        if (m_Skipped) return;
 
         // A null completion action completes the step on its first tick.
-        m_Done = m_CompletionAction == null || m_CompletionAction(ctx);
-        if (m_Done && m_SubStep != null)
+        m_Done = m_Done || m_CompletionAction == null || m_CompletionAction(ctx);
+        if (m_Done)
         {
-            m_SubStep.ProcessSkipAction();  // Process sub step as skipped.
+            // Process sub step as skipped; a skip it refuses (mid-fade) is asked again next tick.
+            m_Skipped = m_SubStep == null || m_SubStep.ProcessSkipAction();
         }
     }
 

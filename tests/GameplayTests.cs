@@ -150,7 +150,7 @@ namespace GameTests
             Assert.Null(game.board.GetCard(49, 50));
             session.Wait(1.2f);
             Assert.False(message.activeSelf);
-            // Each shake, whichever noise it picks, dies down where the camera began.
+            // Each shake, whichever noise it picks, ends where the camera began.
             for (int again = 0; again < 2; again++)
             {
                 Assert.Equal(0f, Vector3.Distance(start, Camera.main.transform.position), 4);
@@ -249,6 +249,7 @@ namespace GameTests
             session.Click("BoostButton1");
             Assert.Equal("1/2", Label(1));
             Assert.False(Clickable(1));
+            MelveviaState.HideHintCards();
             var valid = board.FindValidPositions(card).Select(p => (p.x, p.y, 0.4f)).ToList();
             Assert.Equal(valid, HintsWhilePressing(session, card));
 

@@ -137,6 +137,7 @@ namespace GameTests
             ones.slotX = ones.slotY = -1;
             board.FindSlot(ones);
             Assert.Equal((51, 50), (ones.slotX, ones.slotY));
+            Assert.Equal(0f, Vector3.Distance(ones.transform.position, GameBoard.GetCardSlotWorldPosition(ones)), 4);
         });
 
         sealed class BoostListener : SelectedBoostsBehavioursBus.IHandler
@@ -273,6 +274,19 @@ namespace GameTests
             Assert.False(TimerManager.IsTimerSet(throwing));
             TimerManager.ClearTimer(null);
             Assert.Equal(0f, TimerManager.RemainingTime(null));
+
+            // A callback may set its own timer again, directly or after clearing it, and one that
+            // clears another timer due in the same frame keeps that one from firing.
+            TimerHandler direct = new TimerHandler(), again = new TimerHandler(), first = new TimerHandler(), second = new TimerHandler();
+            int directs = 0, clears = 0, pair = 0;
+            void Direct() { if (++directs < 3) TimerManager.SetTimer(direct, Direct, 0.1f); }
+            void Clear() { if (++clears < 3) { TimerManager.ClearTimer(again); TimerManager.SetTimer(again, Clear, 0.1f); } }
+            TimerManager.SetTimer(direct, Direct, 0.1f);
+            TimerManager.SetTimer(again, Clear, 0.1f);
+            TimerManager.SetTimer(first, () => { pair++; TimerManager.ClearTimer(second); }, 0.1f);
+            TimerManager.SetTimer(second, () => { pair++; TimerManager.ClearTimer(first); }, 0.1f);
+            session.Wait(1f);
+            Assert.Equal((3, 3, 1), (directs, clears, pair));
         });
 
         [Fact]

@@ -94,8 +94,8 @@ namespace CameraEffects
 				yield return null;
 			}
 
-			// The last frame keeps its final offset, because the position is not reset to position
-			// when the loop ends.
+			// The camera goes back to where the shake began, whatever offset the curve left.
+			this.transform.localPosition = position;
 			isPlaying = false;
 		}
 	}
