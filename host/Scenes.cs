@@ -127,7 +127,7 @@ namespace GameHost
             Ui.Full("WaitingBackground", root).color = new Color(0f, 0f, 0f, 0.5f);
             var screen = root.gameObject.AddComponent<WaitingBackendResponseScreenBehaviours>();
             screen.inputBlocker = InputBlocker(root);
-            screen.mainAnimator = Ui.Animate(root.gameObject, new[] { "Closed:0.3", "Opening:0.3>Opened", "Opened:1", "Closing:0.3>Closed" }, "Open=Opening", "Close=Closing");
+            screen.mainAnimator = Ui.Animate(root.gameObject, new[] { "Closed:1", "Open:0.3>Opened", "Opened:1", "Close:0.3>Closed" }, "Open=Open", "Close=Close");
             Ui.Text("WaitingText", root, "Please wait", 0, -150);
             Throbber(root);
         }

@@ -71,7 +71,8 @@ public class FloatingMessage : MonoBehaviour
             return;
         }
         // The callback runs in the same frame the unload is requested, with true only when the OK
-        // button closed the message.
+        // button closed the message. The flag is cleared so both happen once.
+        m_UnloadSceneRequested = false;
         SceneManager.UnloadSceneAsync("FloatingMessage-2.0"); 
         if (s_FloatingMessageParams.onEndAction != null)
         {

@@ -20,6 +20,15 @@ public class GamePlayScreenBehaviours : ScreenBehaviours
         }
     }
 
+    /// <summary>
+    /// Deactivating the screen stops the coroutine, so the message is hidden and may start again.
+    /// </summary>
+    private void OnDisable()
+    {
+        invalidMoveMessage.SetActive(false);
+        m_MessageVisible = false;
+    }
+
     private IEnumerator InvalidMoveCoroutine(float duration)
     {
         m_MessageVisible = true;

@@ -145,19 +145,26 @@ public class Messages : MonoBehaviour, MessagesRequestBus.IHandler
 
     private void CompleteMessage()
     {
-        // The type is captured and reset before the callback runs, so a callback that shows a
-        // message gets it displayed at once instead of queued.
+        // The type and the callback are captured and reset before the callback runs, so a callback
+        // that shows a message gets it displayed at once, with its own callback, instead of queued.
         var messageTypeToBroadcast = m_Type;
+        var onMessageComplete = m_OnMessageComplete;
         
         m_Type = MessageType.NONE;
+        m_OnMessageComplete = null;
 
-        if (m_OnMessageComplete != null)
+        if (onMessageComplete != null)
         {
-            m_OnMessageComplete();
-            m_OnMessageComplete = null;
+            onMessageComplete();
         }
         
         EBus<MessagesBus.IHandler, MessagesBus.Traits>.Broadcast(MessagesBus.Events.OnMessageShowComplete, messageTypeToBroadcast);
+
+        // A message shown by the callbacks above keeps the banner; the queue waits for it.
+        if (m_Type != MessageType.NONE)
+        {
+            return;
+        }
 
         if (m_PendingMessages.Count > 0)
         {

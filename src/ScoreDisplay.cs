@@ -67,10 +67,10 @@ public class ScoreDisplay : MonoBehaviour {
                 return;
             }
 
-            // p1 and p2 both start from the current position, so each frame moves it further; the
-            // original position is restored when the punch ends.
-            Vector3 p1 = transform.localPosition;
-            Vector3 p2 = transform.localPosition;
+            // p1 and p2 both start from the original position, so the offset does not add up
+            // over frames; that position is restored when the punch ends.
+            Vector3 p1 = position;
+            Vector3 p2 = position;
 
             p2.y = p1.y + pos_delta;
             transform.localPosition = Vector3.Lerp(p1, p2, t);

@@ -122,8 +122,10 @@ public class ScreenBehaviours : MonoBehaviour
             fadeIn.m_CurrentDuration = currentDurationMultiplier * destroyDelay;
             fadeIn.m_TotalDuration = destroyDelay;
 
+            // The source fading out now is destroyed, not one started again meanwhile.
+            GameObject backgroundMusic = m_backgroundAudioSource.gameObject;
             TimerHandler timerHandler = new TimerHandler();
-            TimerManager.SetTimer(timerHandler, () => { DestroyObject(m_backgroundAudioSource.gameObject); }, destroyDelay);
+            TimerManager.SetTimer(timerHandler, () => { DestroyObject(backgroundMusic); }, destroyDelay);
         }
     }
 

@@ -59,11 +59,12 @@ public class ScrollRectHSnap : MonoBehaviour {
 			}
 			
 			// Spacing is taken from the first two children, so the children are assumed to be
-			// evenly spaced and at least two in number. The value is truncated to whole units.
-			_item_distance		= (int)_distance_x(1);
-			// A child is wrapped once it is more than a quarter of the full span away. For 5 items
-			// 100 apart, that is 0.25 * 400 = 100.
-			_threshold			= 0.25f * _distance_x(item_len - 1);
+			// evenly spaced; a single child has none. The value is truncated to whole units.
+			_item_distance		= item_len > 1 ? (int)_distance_x(1) : 0;
+			// A child is wrapped once it is more than half the list length away, so that the wrap
+			// leaves it within that half on the other side. For 5 items 100 apart, that is
+			// 0.5 * 500 = 250.
+			_threshold			= 0.5f * item_len * _item_distance;
 		}
 	}
 	

@@ -53,11 +53,11 @@ public class ScrollRectVSnap : MonoBehaviour {
 				_item[i] 			= scroll_panel.transform.GetChild(i).gameObject; 
 			}
 			
-			// Spacing comes from the first two children, so at least two children are expected and
-			// even spacing is assumed.
-			_item_distance		= (int)_distance_y(1);
-			// The wrap threshold is a quarter of the span from the first to the last child.
-			_threshold			= 0.25f * _distance_y(item_len - 1);
+			// Spacing comes from the first two children, so even spacing is assumed; a single child
+			// has none.
+			_item_distance		= item_len > 1 ? (int)_distance_y(1) : 0;
+			// The wrap threshold is half the list height, the distance a wrap moves a child by.
+			_threshold			= 0.5f * item_len * _item_distance;
 		}
 	}
 	

@@ -36,8 +36,9 @@ public class ScrollbarSnap : MonoBehaviour {
 	}
 	
 	void _scroll_bar(int current_item, int item_len){
-		if(item_len > 0){
-			// Maps an item index to 0..1. With 5 items, item 2 gives 0.5.
+		if(item_len > 1){
+			// Maps an item index to 0..1. With 5 items, item 2 gives 0.5. A single item leaves the
+			// bar as it is.
 			float scroll_value = (float)current_item / (float)(item_len - 1);
 			scroll_bar.value = scroll_value;
 		}

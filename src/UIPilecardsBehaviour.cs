@@ -72,11 +72,13 @@ public class UIPilecardsBehaviour : UISlotBehaviour, HandBus.IHandler
         m_PilecardsBack.gameObject.SetActive(shouldBeActive);
         m_PilecardsSide.gameObject.SetActive(shouldBeActive);
 
+        // Apply required offset to UI elements (move back), also while hidden, so a card put back
+        // after the last draw moves them to where they were.
+        m_CardSpawnPointTransform.localPosition = m_CardSpawnPointTransform.localPosition + movingOffset;
+        m_PilecardsBackTransform.localPosition = m_PilecardsBackTransform.localPosition + movingOffset;
+
         if (shouldBeActive)
         {
-            // Apply required offset to UI elements (move back).
-            m_CardSpawnPointTransform.localPosition = m_CardSpawnPointTransform.localPosition + movingOffset;
-            m_PilecardsBackTransform.localPosition = m_PilecardsBackTransform.localPosition + movingOffset;
             // Set the current amount of cards. This will update the size of the pilecardsside.
             m_PilecardsSide.fillAmount = 1 - (float)m_CurrentCards/m_TotalCards;
         }

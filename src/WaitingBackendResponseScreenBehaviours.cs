@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -27,9 +28,8 @@ public class WaitingBackendResponseScreenBehaviours : ScreenBehaviours
 
         s_Instance = this;
         s_Instance.mainAnimator.SetTrigger("Open");
-        // Reads the length of the current state on the frame the trigger is set, which may still
-        // be the state before Open.
-        float animationLength = s_Instance.mainAnimator.GetCurrentAnimatorStateInfo(0).length;
+        // The state does not change until the animator runs, so the length is the Open clip's.
+        float animationLength = s_Instance.mainAnimator.runtimeAnimatorController.animationClips.First(clip => clip.name == "Open").length;
 
         // Using timers instead of a StateMachineBehaviour for callbacks because 
         // a behaviour is a longer and more complex solution and, most importantly, 
@@ -65,7 +65,7 @@ public class WaitingBackendResponseScreenBehaviours : ScreenBehaviours
         if (s_Instance)
         {
             s_Instance.mainAnimator.SetTrigger("Close");
-            float animationLength = s_Instance.mainAnimator.GetCurrentAnimatorStateInfo(0).length;
+            float animationLength = s_Instance.mainAnimator.runtimeAnimatorController.animationClips.First(clip => clip.name == "Close").length;
 
             // Using timers instead of a StateMachineBehaviour for callbacks because 
             // a behaviour is a longer and more complex solution and, most importantly, 

@@ -236,6 +236,26 @@ namespace GameTests
         });
 
         [Fact]
+        public void MessagesWaitTheirTurnButOneShownOnCompletionComesAtOnceWithItsCallback() => Isolated.Run(() =>
+        {
+            var session = Play.Boot().StartGame();
+            var messages = Play.Find<Messages>();
+            var done = new List<string>();
+            string Shown() => Session.ScreenText().Split('\n').FirstOrDefault(line => line.StartsWith("text MessageText: "));
+            // Each message takes 1.6 s: opening, showing, closing.
+            messages.ShowMessage(Messages.MessageType.SINGLE_MATCH, () => messages.ShowMessage(Messages.MessageType.DOUBLE_MATCH, () => done.Add("double")));
+            messages.ShowMessage(Messages.MessageType.TRIPLE_MATCH, () => messages.ShowMessage(Messages.MessageType.WELL_DONE, () => done.Add("well done")));
+            session.Wait(2f);
+            Assert.Equal("text MessageText: Double Match", Shown());
+            session.Wait(1.6f);
+            Assert.Equal(("text MessageText: Triple Match", "double"), (Shown(), string.Join(" ", done)));
+            session.Wait(1.6f);
+            Assert.Equal("text MessageText: Well Done", Shown());
+            session.Wait(1.6f);
+            Assert.Equal((null, "double well done"), (Shown(), string.Join(" ", done)));
+        });
+
+        [Fact]
         public void IluminaBestPlayAndVisionBoughtBeforeTheGameWorkFromTheirButtons() => Isolated.Run(() =>
         {
             var session = Start(30, "SelectBoostButton", "SelectBoostButton", "NextBoostButton", "SelectBoostButton");

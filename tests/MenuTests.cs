@@ -341,19 +341,23 @@ namespace GameTests
             session.Click("MessageOkButton", 1f);
             Assert.Equal(new[] { false, true }, answers);
 
-            // The waiting screen calls back once opened and once closed, then unloads.
+            // The waiting screen calls back once opened and once closed, each when its animation
+            // (0.3 s) ends, then unloads.
             var calls = new System.Collections.Generic.List<string>();
             WaitingBackendResponseScreenBehaviours.Open(() => calls.Add("open"));
             session.Frames(2);
             Assert.Contains("WaitingBackendResponse", Engine.LoadedScenes());
+            session.Wait(0.2f);
             Assert.Empty(calls);
-            session.Wait(1f);
+            session.Wait(0.15f);
             Assert.Equal(new[] { "open" }, calls);
-            WaitingBackendResponseScreenBehaviours.RequestClose(() => calls.Add("closed"));
-            session.Wait(0.5f);
-            Assert.Single(calls);
             session.Wait(1f);
+            WaitingBackendResponseScreenBehaviours.RequestClose(() => calls.Add("closed"));
+            session.Wait(0.25f);
+            Assert.Single(calls);
+            session.Wait(0.1f);
             Assert.Equal(new[] { "open", "closed" }, calls);
+            session.Frames(1);
             Assert.DoesNotContain("WaitingBackendResponse", Engine.LoadedScenes());
             WaitingBackendResponseScreenBehaviours.RequestClose(() => calls.Add("not open"));
             Assert.Equal("not open", calls.Last());

@@ -71,6 +71,15 @@ namespace GameTests
             session.Frames(1);
             Assert.True(horizontal.anchoredPosition.x < -220f);
             Assert.True(vertical.anchoredPosition.y > -380f);
+
+            // Circular, an item more than half the list away moves to the other end once and stays.
+            h.is_circular = v.is_circular = true;
+            Vector2[] Items() => Enumerable.Range(0, 5).SelectMany(i => new[] { horizontal, vertical }.Select(list => ((RectTransform)list.GetChild(i)).anchoredPosition)).ToArray();
+            session.Wait(2f);
+            var items = Items();
+            session.Frames(1);
+            Assert.Equal(items, Items());
+            Assert.Equal(500f, ((RectTransform)vertical.GetChild(0)).anchoredPosition.y);
         });
 
         [Fact]
