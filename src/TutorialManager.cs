@@ -143,7 +143,7 @@ public class TutorialManager : MonoBehaviour, MelveviaGameBus.IHandler, CardEven
     }
 
     /// <summary>
-    /// Every drag end counts as a placement, whether or not the card landed on the board.
+    /// CardEvent sends this only when the board took the dropped card, so each one is a placement.
     /// </summary>
     void CardEventBus.IHandler.OnCardDragEnded(Card card) {
         m_Context.m_CardsPlaced++;
