@@ -45,9 +45,9 @@ public class CachedContent
 
 	public static T LoadObject<T>(string keyValue)
 	{
-		var json = PlayerPrefs.GetString(keyValue);
+		var xml = PlayerPrefs.GetString(keyValue);
 		
-		StringReader reader = new StringReader(json);
+		StringReader reader = new StringReader(xml);
 		XmlSerializer serializer = new XmlSerializer(typeof(T));
 		return (T)serializer.Deserialize(reader);
 	}

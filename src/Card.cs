@@ -201,9 +201,9 @@ public class Card : MonoBehaviour
 
     private float BoardScale()
     {
-        var boardSize = GetComponent< SpriteRenderer >().sprite.bounds.size;
+        var spriteSize = GetComponent< SpriteRenderer >().sprite.bounds.size;
 
         // The card is scaled so that its sprite width fills cardWorldSpaceSize world units.
-        return cardWorldSpaceSize / boardSize.x;
+        return cardWorldSpaceSize / spriteSize.x;
     }
 }

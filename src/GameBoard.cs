@@ -351,20 +351,20 @@ public class GameBoard : MonoBehaviour, GameBoardRequestBus.IHandler {
         int[] sides = new int[4];
         card.GetSides(sides);
 
-        Card c = GetCard(x, y - 1);
-        Card d = GetCard(x - 1, y);
-        Card a = GetCard(x, y + 1);
-        Card b = GetCard(x + 1, y);
+        Card north = GetCard(x, y - 1);
+        Card west = GetCard(x - 1, y);
+        Card south = GetCard(x, y + 1);
+        Card east = GetCard(x + 1, y);
 
-        int sc = (c) ? c.GetSide(2) : -1;
-        int sd = (d) ? d.GetSide(3) : -1;
-        int sa = (a) ? a.GetSide(0) : -1;
-        int sb = (b) ? b.GetSide(1) : -1;
+        int northSide = (north) ? north.GetSide(2) : -1;
+        int westSide = (west) ? west.GetSide(3) : -1;
+        int southSide = (south) ? south.GetSide(0) : -1;
+        int eastSide = (east) ? east.GetSide(1) : -1;
 
-        return (sc == -1 || sides[0] == sc)
-            && (sd == -1 || sides[1] == sd)
-            && (sa == -1 || sides[2] == sa)
-            && (sb == -1 || sides[3] == sb);
+        return (northSide == -1 || sides[0] == northSide)
+            && (westSide == -1 || sides[1] == westSide)
+            && (southSide == -1 || sides[2] == southSide)
+            && (eastSide == -1 || sides[3] == eastSide);
     }
 
     /// <summary>

@@ -102,13 +102,13 @@ public class HermiteCurve {
 		// EvaluateTangent eases t itself; the eased parameter here is for the roll only.
 		float s = smoothInterpolation ? SmoothStep(0, 1, t) : t;
 		Vector3 forward = EvaluateTangent(t);
-		Vector3 curvUp = Vector3.Cross(upDir, forward).normalized;
-		Vector3 curvSide = Vector3.Cross(forward, curvUp).normalized;
+		Vector3 curvSide = Vector3.Cross(upDir, forward).normalized;
+		Vector3 curvUp = Vector3.Cross(forward, curvSide).normalized;
 		// Roll is given in degrees and blended linearly across the curve.
 		float roll = Mathf.Lerp(startRoll, endRoll, s) * Mathf.Deg2Rad;
 		float cos = Mathf.Cos(roll);
 		float sin = Mathf.Sin(roll);
-		Vector3 up = cos * curvSide + sin * curvUp;
+		Vector3 up = cos * curvUp + sin * curvSide;
 		return Quaternion.LookRotation(EvaluateTangent(t), up);
 	}
 	//Smoothing function

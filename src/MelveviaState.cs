@@ -368,9 +368,9 @@ public class MelveviaState : MonoBehaviour
         {
             // Sorted ascending by matches and then score, so the last entry is the best play.
             positions.Sort((a, b) => a.matches == b.matches ? a.score.CompareTo(b.score) : a.matches.CompareTo(b.matches));
-            int size = positions.Count - 1;
-            matches = positions[size].matches;
-            score = positions[size].score;
+            int bestIndex = positions.Count - 1;
+            matches = positions[bestIndex].matches;
+            score = positions[bestIndex].score;
 
             // When no position scores, no hint cards are shown.
             if (matches <= 0 || score <= 0)

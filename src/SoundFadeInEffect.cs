@@ -28,11 +28,11 @@ public class SoundFadeInEffect : MonoBehaviour
         m_CurrentDuration += Time.deltaTime;
 
         // Clamped to 0..1, for example 2.5 seconds out of 5 evaluates the curve at 0.5.
-        float normalizedNote = Mathf.Clamp01(m_CurrentDuration / m_TotalDuration);
+        float normalizedTime = Mathf.Clamp01(m_CurrentDuration / m_TotalDuration);
 
-        m_AudioSource.volume = m_SoundVolumeCurve.Evaluate(normalizedNote);
+        m_AudioSource.volume = m_SoundVolumeCurve.Evaluate(normalizedTime);
 
-        if (normalizedNote >= 1.0f)
+        if (normalizedTime >= 1.0f)
         {
             Destroy(this);
         }

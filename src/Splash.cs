@@ -28,13 +28,13 @@ public class Splash : MonoBehaviour
             elapsedSeconds <
             fadeInDuration + visibleDuration + fadeOutDuration)
         {
-            float durationRemainingToFadeOut =
+            float elapsedFadeOut =
                 elapsedSeconds - (fadeInDuration + visibleDuration);
 
             // With fadeOutDuration 2, one second into the fade-out gives alpha 0.5.
             visibility =
                 Mathf.Lerp (1, 0, 
-                    durationRemainingToFadeOut / fadeOutDuration);
+                    elapsedFadeOut / fadeOutDuration);
         }
         else
         {
