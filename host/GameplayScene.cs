@@ -51,8 +51,7 @@ namespace GameHost
             var spawn = Ui.Rect("PileSpawnPoint", pile.transform, 0, 0, 150, 150);
             Ui.Set(pile, "m_CardSpawnPoint", spawn.gameObject);
             Ui.Set(pile, "m_PilecardsBack", Ui.Image("PileBack", pile.transform, 0, 0, 150, 190, false));
-            var side = Ui.Image("PileSide", pile.transform, -80, 0, 15, 190, false);
-            Ui.Set(pile, "m_PilecardsSide", side);
+            Ui.Set(pile, "m_PilecardsSide", Ui.Image("PileSide", pile.transform, -80, 0, 15, 190, false));
 
             var preview = new CardPreviewUISlot[3];
             for (int i = 0; i < 3; i++)

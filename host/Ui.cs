@@ -121,8 +121,7 @@ namespace GameHost
 
         public static Slider Slider(string name, Transform parent, float x, float y)
         {
-            var image = Image(name, parent, x, y, 400, 40);
-            return image.gameObject.AddComponent<Slider>();
+            return Image(name, parent, x, y, 400, 40).gameObject.AddComponent<Slider>();
         }
 
         /// <summary>

@@ -123,8 +123,8 @@ public class GameBoard : MonoBehaviour, GameBoardRequestBus.IHandler {
 
         // Each shadow is scaled so its sprite width equals shadowWorldSpaceSize, whatever sprite
         // is used.
-        objShadowValid = Instantiate(shadowValid) as GameObject;
-        objShadowInvalid = Instantiate(shadowInvalid) as GameObject;
+        objShadowValid = Instantiate(shadowValid);
+        objShadowInvalid = Instantiate(shadowInvalid);
 
         float shadowValdSpriteScale = objShadowValid.GetComponent<SpriteRenderer>().sprite.bounds.size.x;
         float shadowValidScale = shadowWorldSpaceSize / shadowValdSpriteScale;
@@ -729,11 +729,10 @@ public class GameBoard : MonoBehaviour, GameBoardRequestBus.IHandler {
         float height = m_MeshRenderer.bounds.size.y / scale;
         float slotWidth = width / this.width;
         float slotHeight = height / this.height;
-        Vector3 position = new Vector3(
+        return new Vector3(
                 (slotX * slotWidth) - (width / 2f) + (slotWidth / 2f),
                 (-slotY * slotHeight) + (height / 2f) - (slotHeight / 2f),
                 0f);
-        return position;
     }
 
     public float GetSlotSize() {

@@ -79,8 +79,7 @@ public class HermiteCurve {
 			(t3 - 2.0f * t2 + t) * startTangent;
 		Vector3 B = (-2.0f * t3 + 3.0f * t2) * endPoint +
 			(t3 - t2) * -endTangent;
-        Vector3 pos = A + B;
-		return pos;
+		return A + B;
 	}
 	/// <summary>
 	/// Derivative of the Hermite polynomial, normalised; returns zero when the derivative vanishes.
@@ -93,8 +92,7 @@ public class HermiteCurve {
 		            (3f * t2 - 4f * t + 1f) * startTangent;
 		Vector3 b = -6f * (t2 - t) * endPoint +
 		            (3f * t2 - 2f * t) * -endTangent;
-		Vector3 d = (a+b).normalized;
-		return d;
+		return (a+b).normalized;
 	}
 
 	public Quaternion EvaluateOrientation(float t)

@@ -392,7 +392,7 @@ public class MelveviaState : MonoBehaviour
 
             // Each hint is a clone placed on the board and faded to the given alpha; it must be
             // destroyed by _DestroyList.
-            Card visualizationCard = (Card)UnityEngine.Object.Instantiate(card);
+            Card visualizationCard = UnityEngine.Object.Instantiate(card);
             visualizationCard.slotX = position.x;
             visualizationCard.slotY = position.y;
             board.PlaceCard(visualizationCard, position.x, position.y);

@@ -40,7 +40,7 @@ public class ScoreDisplay : MonoBehaviour {
 		}
 		else if ((int)displayed>score)
 		{
-			displayed = (int) score;			
+			displayed = score;			
 			rapido = true;
 		}
 		if (rapido) {

@@ -10,8 +10,7 @@ public class ScoreUtility
 		// units to the left of the card centre, and side 0 places it above.
 		float angle = side * 90;
 	  Vector3 delta = Quaternion.Euler(0, 0, angle) * (Vector3.up * SCORE_DISTANCE_FROM_CARD_CENTER);
-	  Vector3 sourcePosition = card.transform.position + delta;
 	  
-	  return sourcePosition;
+	  return card.transform.position + delta;
   }
 }

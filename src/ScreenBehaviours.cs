@@ -115,7 +115,6 @@ public class ScreenBehaviours : MonoBehaviour
                 Destroy(soundFadeInEffect);
             }
 
-            float currentVolume = m_backgroundAudioSource.volume;
             SoundFadeInEffect fadeIn = m_backgroundAudioSource.gameObject.AddComponent<SoundFadeInEffect>();
             // The volume curve goes from 1 to 0 over one second, matching destroyDelay.
             fadeIn.m_SoundVolumeCurve = AnimationCurve.Linear(0, 1, 1, 0);

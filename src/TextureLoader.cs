@@ -21,7 +21,7 @@ public class TextureLoader : MonoBehaviour {
 		Texture2D tex = new Texture2D(400, 400, TextureFormat.ARGB32, true);
 		Rect rect = new Rect (0f, 0f, 380f, 400f);
 		Vector2 pivotPoint = new Vector2 (0.5f, 0.5f);
-		var _spriteForText = (Sprite)Sprite.Create (tex, rect, pivotPoint);
+		var _spriteForText = Sprite.Create (tex, rect, pivotPoint);
 		_spriteForText.name = "Downloaded";
 		gameObject.GetComponent<SpriteRenderer> ().sprite = _spriteForText;
 		
