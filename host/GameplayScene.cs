@@ -43,7 +43,7 @@ namespace GameHost
             var canvas = Ui.CameraCanvas("GameplayCanvas", camera, mode.uiDistance).transform;
             var screen = canvas.gameObject.AddComponent<GamePlayScreenBehaviours>();
 
-            var handArea = Ui.Image("HandBackground", canvas, 0, -700, 1080, 440, false);
+            var handArea = Ui.Image("HandBackground", canvas, 0, -700, Ui.ScreenWidth, 440, false);
             Ui.Add<UIHand>("UIHand", canvas).background = handArea.gameObject;
             var slots = new Transform[3];
             for (int i = 0; i < 3; i++) slots[i] = Ui.Rect("CardSlot" + (i + 1), handArea.transform, -190 + 190 * i, 0, 170, 170);
@@ -75,8 +75,8 @@ namespace GameHost
             Ui.Set(hand, "m_ExtraCardsEffect", ExtraCardsEffect(hand.transform, -700f * canvas.localScale.x - camera.transform.position.y, mode.uiDistance, slotSpacing));
 
             // Score panel and gameplay menu at the top.
-            var top = Ui.Rect("TopPanel", canvas, 0, 840, 1080, 240);
-            var scorePanel = Ui.Rect("ScorePanel", top, 0, 0, 1080, 240).gameObject;
+            var top = Ui.Rect("TopPanel", canvas, 0, 840, Ui.ScreenWidth, 240);
+            var scorePanel = Ui.Rect("ScorePanel", top, 0, 0, Ui.ScreenWidth, 240).gameObject;
             var scoreText = Ui.Text("ScoreDisplay", scorePanel.transform, "000", 0, 20, 300, 120);
             var score = scoreText.gameObject.AddComponent<ScoreDisplay>();
             scoreText.gameObject.AddComponent<EffectUpDown>();
@@ -84,7 +84,7 @@ namespace GameHost
             var single = Ui.Text("SingleScore", scorePanel.transform, "0", -300, -70, 120, 60).gameObject;
             var dbl = Ui.Text("DoubleScore", scorePanel.transform, "0", 300, -70, 120, 60).gameObject;
             var triple = Ui.Text("TripleScore", scorePanel.transform, "0", 420, -70, 120, 60).gameObject;
-            var menuPanel = Ui.Rect("MenuPanel", top, 0, 0, 1080, 240).gameObject;
+            var menuPanel = Ui.Rect("MenuPanel", top, 0, 0, Ui.ScreenWidth, 240).gameObject;
             var gameplayMenu = top.gameObject.AddComponent<GameplayMenuBehaviours>();
             Ui.Set(gameplayMenu, "menuButton", Ui.Button("MenuButton", top, -460, 0, 120, 120, "Menu"));
             Ui.Set(gameplayMenu, "m_MenuAnimator", Ui.Animate(top.gameObject, new[] { "Score:0.5", "ShowMenu:1>Menu", "Menu:0.5", "ShowScore:1>Score" }, "ShowMenu=ShowMenu", "ShowScore=ShowScore"));

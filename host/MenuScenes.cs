@@ -54,16 +54,16 @@ namespace GameHost
                 var tab = Ui.Button<ButtonMultiTransition>(tabs[i], root, 300, 380 - 110 * i, 100, 100);
                 tab.onPostClick.AddListener(() => menu.ToggleSidebarTab(tabId));
             }
-            var sidebar = Ui.Rect("Sidebar", root, -60, 0, 600, 1280).gameObject;
+            var sidebar = Ui.Rect("Sidebar", root, -60, 0, 600, Ui.MenuHeight).gameObject;
             Ui.ShowHide(sidebar, "Hidden");
             sidebar.AddComponent<SidebarUIController>();
-            Ui.Image("Background", sidebar.transform, 0, 0, 600, 1280, false);
-            var content = Ui.Rect("ContentPanel", sidebar.transform, 0, 0, 600, 1280);
-            var profile = Ui.Rect("ProfilePanel", content, 0, 0, 600, 1280);
+            Ui.Image("Background", sidebar.transform, 0, 0, 600, Ui.MenuHeight, false);
+            var content = Ui.Rect("ContentPanel", sidebar.transform, 0, 0, 600, Ui.MenuHeight);
+            var profile = Ui.Rect("ProfilePanel", content, 0, 0, 600, Ui.MenuHeight);
             Ui.Text("ProfileTitle", profile, "Profile", 0, 500);
             Ui.Button("SidebarLoginButton", profile, 0, 300, 300, 100, "Login with Facebook").onClick.AddListener(menu.LoginWithFacebook);
             Ui.Button("SidebarLogoutButton", profile, 0, 180, 300, 100, "Logout").onClick.AddListener(menu.LogoutWithFacebook);
-            var notifications = Ui.Rect("NotificationsPanel", content, 0, 0, 600, 1280).gameObject.AddComponent<NotificationsPanelBehaviours>();
+            var notifications = Ui.Rect("NotificationsPanel", content, 0, 0, 600, Ui.MenuHeight).gameObject.AddComponent<NotificationsPanelBehaviours>();
             Ui.Text("NotificationsTitle", notifications.transform, "Notifications", 0, 500);
             notifications.mainScrollRect = Ui.Rect("NotificationsScroll", notifications.transform, 0, 0, 560, 1000).gameObject.AddComponent<ScrollRect>();
             notifications.mainsScrollRectConetentTransform = Ui.Rect("NotificationsContent", notifications.mainScrollRect.transform, 0, 0, 560, 1000);

@@ -103,7 +103,7 @@ public class Card : MonoBehaviour
             transform.rotation = Quaternion.RotateTowards(transform.rotation, q, turnSpeed * Time.deltaTime);
             // Rotation continues every frame until the card is within 0.0001 of the target
             // rotation.
-            targetRotate = !Utils.IsEqual(transform.rotation, q, 0.0001f);
+            targetRotate = !Utils.IsEqual(transform.rotation, q, Utils.THRESHOLD_EQUAL);
         }
 
         float deltaSpeed = speed * Time.deltaTime;

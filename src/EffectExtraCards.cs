@@ -58,7 +58,7 @@ public class EffectExtraCards : MonoBehaviour
             break;
         case State.RUNNING:
             wrapper.transform.localPosition = Vector3.MoveTowards(wrapper.transform.localPosition, _targetPos, speed * Time.deltaTime);
-            if (Utils.IsEqual (wrapper.transform.localPosition, _targetPos, 0.0001f))
+            if (Utils.IsEqual (wrapper.transform.localPosition, _targetPos, Utils.THRESHOLD_EQUAL))
             {
                 _UpdateLayout (final_place, obj_new);
                 final_place.SetActive (true);

@@ -154,7 +154,7 @@ public class MelveviaGame : MonoBehaviour
         board.Setup();
         hand.Setup(tutorialEnabled);
         // Creates card 24 from the hand and places it in the centre of the board to start play.
-        Card card = hand.CreateCard(24);
+        Card card = hand.CreateCard(Card.CARD_VALUE_4SIDED);
         board.PutInCenter(card);
         state = GameState.MSG_READY_GO;
         gameOver = false;

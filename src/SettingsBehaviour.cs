@@ -27,8 +27,8 @@ public class SettingsBehaviour : ScreenBehaviours
         playTutorialButton.onClick.AddListener(OnPlayTutorialClick);
 
         //-- Sliders ---------------------------------------------------------------
-        float minVolumeAccepted = SoundManager.ConvertFromDbToVolume(-80.0f);
-        float maxVolumeAccepted = SoundManager.ConvertFromDbToVolume(0.0f);
+        float minVolumeAccepted = SoundManager.ConvertFromDbToVolume(SoundManager.SOUND_MIN_DB);
+        float maxVolumeAccepted = SoundManager.ConvertFromDbToVolume(SoundManager.SOUND_MAX_DB);
 
         // Music Energy
         musicVolumeSlider.minValue = minVolumeAccepted;
