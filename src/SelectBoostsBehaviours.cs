@@ -106,12 +106,12 @@ public class SelectBoostsBehaviours : MonoBehaviour, SelectedBoostsBehavioursBus
     private void SelectPreviousBoostType()
     {
         // Loops until an unselected type turns up, so it would never end if every type between
-        // EMPTY and TYPE_COUNT were selected.
+        // EMPTY and __SIZE__ were selected.
         do
         {
             m_BoostTypeBeingDisplayed--;
 
-            // EMPTY and TYPE_COUNT are bounds, never shown; stepping down past ILUMINA lands on
+            // EMPTY and __SIZE__ are bounds, never shown; stepping down past ILUMINA lands on
             // EMPTY and wraps to UNDO.
             if (m_BoostTypeBeingDisplayed <= BoostType.EMPTY)
             {
@@ -125,7 +125,7 @@ public class SelectBoostsBehaviours : MonoBehaviour, SelectedBoostsBehavioursBus
     }
 
     /// <summary>
-    /// Same as SelectPreviousBoostType going forward: stepping past UNDO reaches TYPE_COUNT and
+    /// Same as SelectPreviousBoostType going forward: stepping past UNDO reaches __SIZE__ and
     /// wraps to ILUMINA.
     /// </summary>
     private void SelectNextBoostType()
